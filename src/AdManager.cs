@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class AdManager : MonoBehaviour {
+public class AdManager : BaseGameManager<AdManager> {
 	
 	//Singleton
 	public static AdManager instance;
@@ -129,6 +129,12 @@ public class AdManager : MonoBehaviour {
 			MoPub.initializeRewardedVideo();
 		}
 	}
+
+	// The first rewarded video is fetched once the ad units are set up and the callbacks subscribed.
+	void Start()
+	{
+		FetchVideos();
+	}
 	
 	
 	//Mediation Network Set Up 
@@ -228,8 +234,6 @@ public class AdManager : MonoBehaviour {
 		
 		if(bannerAdUnit.Length == 0)return;
 		
-		string[] allBannerAdUnits = new string[]{ iOSBannerAdUnit, androidBannerAdUnit };
-				
 		if (!IsAdUnitArrayNullOrEmpty(allBannerAdUnits))
 		{
 			foreach(string bannerAdUnit in allBannerAdUnits)

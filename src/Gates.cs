@@ -26,6 +26,7 @@ public class Gates : MonoBehaviour
 	public bool isBroken;
 	public Animator animator;
 	public ParticleSystem psX2Const;
+	public ParticleSystem psX2;
 
 	private void Start()
 	{

@@ -164,7 +164,7 @@ public class RopeSwingGame : BaseSceneManager<RopeSwingGame>
         {
             finalBestScore.SetActive(false);
         }
-        AdsManager instance = BaseGameManager<AdsManager>.GetInstance();
+        AdManager instance = BaseGameManager<AdManager>.GetInstance();
 
 
     }
@@ -746,7 +746,7 @@ public class RopeSwingGame : BaseSceneManager<RopeSwingGame>
             
             newRecordText.GetComponent<Text>().text = (id + scoreid).ToString("F1");
         }
-        if (!reviveShown && BaseGameManager<AdsManager>.GetInstance().IsVideoReady() )
+        if (!reviveShown && BaseGameManager<AdManager>.GetInstance().HasRewardedVideoReady() )
         {
             reviveShown = true;
             
@@ -812,7 +812,7 @@ public class RopeSwingGame : BaseSceneManager<RopeSwingGame>
     /// </summary>
     public void Restart()
     {
-        BaseGameManager<AdsManager>.GetInstance().ShowInterstitial();
+        BaseGameManager<AdManager>.GetInstance().ShowInterstitial();
 
         BaseGameManager<ChallengeManager>.GetInstance().ChallengePointsEarned(ChallengeManager.ChallengeType.CT_Score, (int)id + scoreid, false);
         BaseGameManager<ChallengeManager>.GetInstance().ChallengePointsEarned(ChallengeManager.ChallengeType.CT_Score_One_Session, (int)id + scoreid, true);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class Skins : BaseSceneManager<Skins> {
@@ -19,6 +20,8 @@ public class Skins : BaseSceneManager<Skins> {
 	private Vector2 currentSkinsPosition;
 
 	private void OnEnable () {
+		// The shop's two lists are both Skins: the one shown is the one its buttons talk to.
+		Instance = this;
 		UpdateButtons ();
 		currentSkinsPosition = Vector2.zero;
 	}
@@ -77,5 +80,9 @@ public class Skins : BaseSceneManager<Skins> {
 	}
 
 	public void CloseSkins () {
+		UI.Instance.shop.SetActive (false);
+		// A new portal look needs the level built again.
+		if (UI.Instance.needRestart)
+			SceneManager.LoadScene (SceneManager.GetActiveScene ().name);
 	}
 }

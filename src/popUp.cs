@@ -110,6 +110,7 @@ public class popUp : MonoBehaviour {
         // Item ids start at 1 and map onto challenge slots from 20, so item 1 marks index 20 and
         // item 3 marks index 22.
         ChallengeManager.GetInstance().challengeDone[20 + itemid - 1] = true;
+        ChallengeManager.GetInstance().Save();
         Skins.Instance.UpdateButtons();
         UI.Instance.needRestart = true;
         Close();

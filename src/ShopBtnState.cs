@@ -1,0 +1,5 @@
+public enum ShopBtnState
+{
+    ST_Active,
+    ST_Inactive
+}

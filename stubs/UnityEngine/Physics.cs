@@ -1,0 +1,128 @@
+// Stand-in for Unity's physics (UnityEngine): plain 2D bodies moved by velocity and gravity, a distance joint,
+// box colliders for raycasts, and 3D rigidbodies that only keep their forces. Contacts are reported by host/.
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
+
+    public class Rigidbody2D : Component
+    {
+        RigidbodyType2D type;
+        public Vector2 velocity;
+        public float gravityScale = 1;
+        public RigidbodyType2D bodyType
+        {
+            get => type;
+            set { type = value; if (value == RigidbodyType2D.Static) velocity = Vector2.zero; }
+        }
+        public bool isKinematic
+        {
+            get => type == RigidbodyType2D.Kinematic;
+            set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic;
+        }
+    }
+
+    public class DistanceJoint2D : Behaviour
+    {
+        Rigidbody2D connected;
+        public float distance = 1;
+        // As with Unity's default autoConfigureDistance, connecting a body takes the current separation as the distance.
+        public Rigidbody2D connectedBody
+        {
+            get => connected;
+            set
+            {
+                connected = value;
+                if (value != null) distance = ((Vector2)(transform.position - value.transform.position)).magnitude;
+            }
+        }
+    }
+
+    /// <summary>A box of size × the transform's scale, centred on the transform.</summary>
+    public class Collider2D : Behaviour
+    {
+        public Vector2 size = Vector2.one;
+    }
+
+    public struct RaycastHit2D
+    {
+        public Collider2D collider;
+        public Vector2 point;
+        public float distance;
+        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
+    }
+
+    public struct LayerMask
+    {
+        public int value;
+        /// <summary>The project's layer names, by layer number.</summary>
+        public static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        public static int NameToLayer(string layerName) => System.Array.IndexOf(names, layerName);
+        public static implicit operator int(LayerMask mask) => mask.value;
+        public static implicit operator LayerMask(int value) => new LayerMask { value = value };
+    }
+
+    public struct ContactFilter2D
+    {
+        public LayerMask layerMask;
+        public bool useLayerMask;
+        public void SetLayerMask(LayerMask mask) { layerMask = mask; useLayerMask = true; }
+    }
+
+    public static class Physics2D
+    {
+        public static Vector2 gravity = new Vector2(0, -9.81f);
+
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
+        {
+            RaycastHit2D best = default;
+            Vector2 d = direction.normalized;
+            foreach (Collider2D c in Engine.Live<Collider2D>().Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0))
+            {
+                Vector3 s = c.transform.localScale, p = c.transform.position;
+                float[] o = { origin.x, origin.y }, dir = { d.x, d.y }, lo = { p.x - Mathf.Abs(c.size.x * s.x) / 2, p.y - Mathf.Abs(c.size.y * s.y) / 2 };
+                float[] hi = { p.x + Mathf.Abs(c.size.x * s.x) / 2, p.y + Mathf.Abs(c.size.y * s.y) / 2 };
+                float near = 0, far = distance;
+                for (int i = 0; i < 2 && near <= far; i++)
+                {
+                    if (Mathf.Abs(dir[i]) < 1e-9f) { if (o[i] < lo[i] || o[i] > hi[i]) far = -1; continue; }
+                    float t1 = (lo[i] - o[i]) / dir[i], t2 = (hi[i] - o[i]) / dir[i];
+                    near = Mathf.Max(near, Mathf.Min(t1, t2));
+                    far = Mathf.Min(far, Mathf.Max(t1, t2));
+                }
+                if (near <= far && (best.collider == null || near < best.distance))
+                    best = new RaycastHit2D { collider = c, distance = near, point = origin + d * near };
+            }
+            return best;
+        }
+
+        /// <summary>One step: gravity on Dynamic bodies, velocity on all but Static, then joints hold their bodies within distance.</summary>
+        internal static void Simulate(float dt)
+        {
+            foreach (Rigidbody2D rb in Engine.Live<Rigidbody2D>().Where(b => b.bodyType != RigidbodyType2D.Static).ToList())
+            {
+                if (rb.bodyType == RigidbodyType2D.Dynamic) rb.velocity += gravity * rb.gravityScale * dt;
+                rb.transform.position += (Vector3)(rb.velocity * dt);
+                DistanceJoint2D joint = rb.GetComponent<DistanceJoint2D>();
+                if (joint == null || !joint.enabled || joint.connectedBody == null) continue;
+                Vector2 anchor = joint.connectedBody.transform.position, offset = (Vector2)rb.transform.position - anchor;
+                float length = offset.magnitude;
+                if (length <= joint.distance || length < 1e-6f) continue;
+                Vector2 n = offset / length;
+                rb.transform.position = new Vector3(anchor.x + n.x * joint.distance, anchor.y + n.y * joint.distance, rb.transform.position.z);
+                float outward = Vector2.Dot(rb.velocity, n);
+                if (outward > 0) rb.velocity -= n * outward;
+            }
+        }
+    }
+
+    /// <summary>A 3D body: it keeps the velocity its forces give it (one 0.02 s step, mass 1); nothing moves it.</summary>
+    public class Rigidbody : Component
+    {
+        public bool isKinematic = true;
+        public Vector3 velocity, angularVelocity;
+        public void AddForce(Vector3 force) { if (!isKinematic) velocity += force * 0.02f; }
+        public void AddTorque(Vector3 torque) { if (!isKinematic) angularVelocity += torque * 0.02f; }
+    }
+}
