@@ -57,7 +57,8 @@ namespace UnityEngine
     {
         public int value;
         /// <summary>The project's layer names, by layer number.</summary>
-        public static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        public static readonly string[] names = new string[32];
+        static LayerMask() { new[] { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" }.CopyTo(names, 0); }
         public static int NameToLayer(string layerName) => System.Array.IndexOf(names, layerName);
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };
