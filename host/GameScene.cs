@@ -81,6 +81,7 @@ public static class GameScene
         game.direction = new Vector2(0.5f, 1);
         game.curve = new AnimationCurve(new Keyframe(0, 8), new Keyframe(200, 14));
         game.isEventsTracked = 1;
+        game.ropeVel = 40;
         game.music = new List<AudioSource> { Sound("Music", player.transform) };
         game.swing = Sound("Swing", player.transform);
         game.fire = Sound("Fire", player.transform);
@@ -120,7 +121,7 @@ public static class GameScene
             skins.ropes.Add(rope);
         }
 
-        LevelCreator level = Add<LevelCreator>("Level", null);
+        LevelCreator level = Add<LevelCreator>("LevelCreator", null);
         level.widthCurve = new AnimationCurve(new Keyframe(0, 16), new Keyframe(1, 12));
         level.wallMaterial = new Material();
         level.colors = new List<Color> { new Color(0.2f, 0.3f, 0.8f), new Color(0.8f, 0.2f, 0.5f), new Color(0.1f, 0.7f, 0.4f) };
@@ -240,6 +241,9 @@ public static class GameScene
         Button("RestartGameNormalMode", game.MMUI.transform, game.RestartGameNormalMode);
         Button("RestartGameAchievements", game.MMUI.transform, game.RestartGameAchievements);
         Button("RestartGameWOF", game.MMUI.transform, game.RestartGameWOF);
+        Button("ShowBanner", game.MMUI.transform, () => BaseGameManager<AdManager>.GetInstance().ShowBanner());
+        Button("HideBanner", game.MMUI.transform, () => BaseGameManager<AdManager>.GetInstance().HideBanner());
+        Button("FetchInterstitials", game.MMUI.transform, () => BaseGameManager<AdManager>.GetInstance().FetchInterstitials());
         ui.playButton = Button("Play", root, game.Play);
         game.finalBestScore = Label("BestScore", root).gameObject;
 

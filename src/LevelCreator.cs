@@ -19,7 +19,7 @@ public class LevelCreator : BaseSceneManager<LevelCreator>
     public int colorScheme;
     public AnimationCurve widthCurve;
     // The kinds of gate in track order, repeated: P plain, G green x2, S switcher, T travelling.
-    public string pattern = "PPPGGGGTPS";
+    public string pattern = "PPPGGGGGTPS";
     // Spline positions (0 to 1): the first gate, the step between gates and between wall pieces, and the end of the first stretch.
     public float firstGate = 0.03f;
     public float gateStep = 0.02f;
@@ -67,6 +67,8 @@ public class LevelCreator : BaseSceneManager<LevelCreator>
             char kind = pattern[gateCount % pattern.Length];
             List<GameObject> prefabs = kind == 'G' ? greenGates : kind == 'S' ? switcherGates : kind == 'T' ? travellingGates : plainGates;
             GameObject gate = Instantiate(prefabs[SkinManager.Instance.currentSkinPortal], spline.GetPositionOnSpline(firstGate + gateCount * gateStep), Quaternion.identity);
+            // RopeSwingGame reads a ring's gate and the gate's parent, so gates are kept under the level.
+            gate.transform.parent = transform;
             gate.SetActive(rings.Count == 0);
             rings.Add(gate.transform.GetChild(gate.transform.childCount - 1).gameObject);
         }
