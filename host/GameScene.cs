@@ -58,7 +58,7 @@ public static class GameScene
         return button.gameObject;
     }
 
-    static AudioSource Sound(string name, Transform parent) => Add<AudioSource>(name, parent);
+    static AudioSource Sound(string name, Transform parent) => Add<AudioSource>(name + "Sound", parent);
     static ParticleSystem Particles(string name, Transform parent) => Add<ParticleSystem>(name, parent);
 
     // The inspector sets private [SerializeField] fields too.

@@ -13,7 +13,6 @@ static class Play
     /// <summary>Starts the scene; with a folder, a copy of it stands for the saves a restarted program finds.</summary>
     public static string Start(string scene = GameScene.Name, string savedIn = null)
     {
-        File.AppendAllText("/tmp/log.txt", "=== " + Environment.StackTrace.Split('\n')[2] + "\n");
         Data = Directory.CreateTempSubdirectory("ropeswing").FullName;
         if (savedIn != null)
             foreach (string f in Directory.GetFiles(savedIn)) File.Copy(f, Path.Combine(Data, Path.GetFileName(f)));
@@ -29,7 +28,7 @@ static class Play
         TextWriter console = Console.Out;
         StringWriter output = new StringWriter();
         Console.SetOut(output);
-        try { action(); } finally { Console.SetOut(console); File.AppendAllText("/tmp/log.txt", output.ToString()); }
+        try { action(); } finally { Console.SetOut(console); }
         return output.ToString();
     }
 
