@@ -115,6 +115,9 @@ public static class Commands
                 LevelCreator.Instance.colorScheme + ", combo " + game.currentRingScore);
         s.AppendLine("variant " + game.gameId + ", ball " + SkinManager.Instance.currentSkin + ", portal " + SkinManager.Instance.currentSkinPortal +
             ", money " + game.money + ", level " + game.currentLevel + " (" + game.currentLevelScore.ToString("F1", CultureInfo.InvariantCulture) + "/" + game.currentLevel * 100 + ")");
+        Rigidbody2D baloon = Engine.Find("Baloon").GetComponent<Rigidbody2D>();
+        s.AppendLine("baloon at " + baloon.transform.position + " " + baloon.bodyType + ", glass " + (Engine.Find("Glass").GetComponent<MeshRenderer>().enabled ? "whole" : "broken") +
+            ", collectable " + (Engine.Find("Collectable").GetComponent<MeshRenderer>().enabled ? "there" : "taken") + ", ball turned " + SkinManager.Instance.ActiveSkin().transforms[0].localRotation);
         Transform canvas = UI.Instance.transform;
         for (int i = 0; i < canvas.childCount; i++)
         {

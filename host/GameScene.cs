@@ -150,7 +150,7 @@ public static class GameScene
                 g.SwitchParticles = Particles("Switch", g.transform);
                 g.SwitchGlowParticles = Particles("SwitchGlow", g.transform);
             }));
-            level.travellingGates.Add(Gate("TravellingGate", look, g => g.isAway = true));
+            level.travellingGates.Add(Gate("TravellingGate", look, g => { g.isAway = true; g.speed = 0.002f; }));
         }
 
         ChallengeManager challenges = Add<ChallengeManager>("Challenges", null);
