@@ -170,8 +170,7 @@ public static class GameScene
             challenges.price.Add(i < 20 ? 0 : portalPrices[i - 20]);
         }
 
-        Props(player.transform.position);
-        BuildUI(game, challenges);
+        BuildUI(game, Props(player.transform.position));
     }
 
     static GameObject Gate(string name, Color look, Action<Gates> kind)
@@ -197,7 +196,7 @@ public static class GameScene
         return Engine.MakePrefab(gate);
     }
 
-    static void Props(Vector3 start)
+    static ScreenShotMaker Props(Vector3 start)
     {
         Baloon baloon = Add<Baloon>("Baloon", null);
         baloon.transform.position = start + new Vector3(6, 4, 0);
@@ -223,15 +222,16 @@ public static class GameScene
         Set(shots, "camera", camera);
         Set(shots, "iPhonePlus", new RenderTexture(1242, 2208, 24));
         Set(shots, "iPadPro", new RenderTexture(2048, 2732, 24));
+        return shots;
     }
 
-    static void BuildUI(RopeSwingGame game, ChallengeManager challenges)
+    static void BuildUI(RopeSwingGame game, ScreenShotMaker shots)
     {
         Canvas canvas = Add<Canvas>("Canvas", null);
         Transform root = canvas.transform;
         UI ui = canvas.gameObject.AddComponent<UI>();
         ui.click = Sound("Click", root);
-        Set(Engine.Find("ScreenShots").GetComponent<ScreenShotMaker>(), "canvas", canvas);
+        Set(shots, "canvas", canvas);
 
         game.MMUI = Make("MMUI", root);
         game.Logo = Label("Logo", game.MMUI.transform, "ROPE SWING").gameObject;

@@ -35,6 +35,7 @@ static class Play
     public static RopeSwingGame Game => RopeSwingGame.Instance;
     public static ChallengeManager Tasks => ChallengeManager.GetInstance();
     public static bool Shown(string name) => Engine.Find(name) != null;
+    public static string Text(string name) => Engine.Find(name).GetComponent<UnityEngine.UI.Text>().text;
 
     /// <summary>Lets go of the rope and puts the player past the next ring, which the game then retires.</summary>
     public static void PassRing()

@@ -1,14 +1,11 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using static Play;
 
 /// <summary>A whole run, played through host/: menu, swing, score, rings, death, revive, restart and the variants.</summary>
 public class RunTests
 {
-    static string Text(string name) => Engine.Find(name).GetComponent<Text>().text;
-
     [Fact]
     public void MenuShowsBestScoreAndPlaySwapsItForTheGame()
     {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using static Play;
 using CT = ChallengeManager.ChallengeType;
@@ -7,7 +6,6 @@ using CT = ChallengeManager.ChallengeType;
 /// <summary>Challenges and the shop, played through host/.</summary>
 public class ShopTests
 {
-    static string Text(string name) => Engine.Find(name).GetComponent<Text>().text;
     static ShopButton Button(string name) => Engine.Find(name).GetComponent<ShopButton>();
 
     [Fact]
