@@ -170,7 +170,7 @@ public static class GameScene
             challenges.price.Add(i < 20 ? 0 : portalPrices[i - 20]);
         }
 
-        BuildUI(game, Props(player.transform.position));
+        BuildUI(game, Props(spline));
     }
 
     static GameObject Gate(string name, Color look, Action<Gates> kind)
@@ -196,21 +196,22 @@ public static class GameScene
         return Engine.MakePrefab(gate);
     }
 
-    static ScreenShotMaker Props(Vector3 start)
+    // The glass and the collectable stand on the track between the first gates, where a swing flies through them.
+    static ScreenShotMaker Props(Spline track)
     {
         Baloon baloon = Add<Baloon>("Baloon", null);
-        baloon.transform.position = start + new Vector3(6, 4, 0);
+        baloon.transform.position = track.GetPositionOnSpline(0) + new Vector3(6, 2, 0);
         baloon.body = baloon.gameObject.AddComponent<Rigidbody2D>();
         baloon.body.bodyType = RigidbodyType2D.Static;
 
         glass pane = Add<glass>("Glass", null);
-        pane.transform.position = start + new Vector3(20, 0, 0);
+        pane.transform.position = track.GetPositionOnSpline(0.04f);
         pane.BreakParticles = Particles("Shards", pane.transform);
         pane.gameObject.AddComponent<MeshRenderer>();
-        pane.gameObject.AddComponent<Collider2D>();
+        pane.gameObject.AddComponent<Collider2D>().size = new Vector2(1, 4);
 
         Collectable coin = Add<Collectable>("Collectable", null);
-        coin.transform.position = start + new Vector3(30, 0, 0);
+        coin.transform.position = track.GetPositionOnSpline(0.06f);
         coin.ps = Particles("Sparkle", coin.transform);
         coin.mesh = coin.gameObject.AddComponent<MeshRenderer>();
         coin.gameObject.AddComponent<Collider2D>();

@@ -52,15 +52,16 @@ public class LevelCreator : BaseSceneManager<LevelCreator>
     private void Build(float to)
     {
         Spline spline = RopeSwingGame.Instance.spline;
+        float thickness = wallPrefab.transform.localScale.y;
         for (; wallCount * wallStep < to; wallCount++)
         {
             float t = wallCount * wallStep;
             Vector3 from = spline.GetPositionOnSpline(t);
             Vector3 next = spline.GetPositionOnSpline(t + wallStep);
             Vector3 middle = (from + next) / 2;
-            float half = widthCurve.Evaluate(t) / 2 + wallPrefab.transform.localScale.y / 2;
-            PlaceWall(middle + new Vector3(0, half, 0), next.x - from.x);
-            PlaceWall(middle - new Vector3(0, half, 0), next.x - from.x);
+            float half = widthCurve.Evaluate(t) / 2 + thickness / 2;
+            PlaceWall(middle + new Vector3(0, half, 0), next.x - from.x, thickness);
+            PlaceWall(middle - new Vector3(0, half, 0), next.x - from.x, thickness);
         }
         for (; firstGate + gateCount * gateStep < to; gateCount++)
         {
@@ -72,11 +73,17 @@ public class LevelCreator : BaseSceneManager<LevelCreator>
             gate.SetActive(rings.Count == 0);
             rings.Add(gate.transform.GetChild(gate.transform.childCount - 1).gameObject);
         }
+        // A wall across the track between its last two gates ends it: a run dies there, so the last ring is never retired.
+        if (to >= 1)
+        {
+            float end = firstGate + (gateCount - 1.5f) * gateStep;
+            PlaceWall(spline.GetPositionOnSpline(end), thickness, widthCurve.Evaluate(end) + 2 * thickness);
+        }
     }
 
-    private void PlaceWall(Vector3 position, float length)
+    private void PlaceWall(Vector3 position, float width, float height)
     {
         GameObject wall = Instantiate(wallPrefab, position, Quaternion.identity);
-        wall.transform.localScale = new Vector3(length, wall.transform.localScale.y, 1);
+        wall.transform.localScale = new Vector3(width, height, 1);
     }
 }

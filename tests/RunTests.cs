@@ -39,7 +39,19 @@ public class RunTests
     }
 
     [Fact]
-    public void ScoreGrowsWithDistanceAndTheNextStretchComesPast80Percent()
+    public void PlayedWithPressAndReleaseAloneTheBallBreaksTheRingAndGlassItFliesThroughAndDiesOnTheWallItMeets()
+    {
+        Start();
+        Gates first = LevelCreator.Instance.rings[0].transform.parent.GetComponent<Gates>();
+        Do("click Play", "press", "wait 2.7", "release", "wait 0.3", "press", "wait 1.2");
+        Assert.True(first.isBroken && Game.scoreid == 1 && Text("PlusText") == "+1" && !Engine.Find("Glass").GetComponent<MeshRenderer>().enabled);
+        Assert.False(Game.isDied);
+        Do("wait 2");
+        Assert.True(Game.isDied && Shown("RestartText") && Shown("RevivePanel"));
+    }
+
+    [Fact]
+    public void ScoreGrowsWithDistanceTheNextStretchComesPast80PercentAndTheTrackEndsInAWallBeforeItsLastRing()
     {
         Start();
         Do("click Play", "wait 1");
@@ -50,6 +62,10 @@ public class RunTests
         Do("wait 0.3");
         Assert.True(Game.id > 160 && LevelCreator.Instance.rings[LevelCreator.Instance.rings.Count - 1].transform.position.x > end);
         Assert.Equal((Game.id + Game.scoreid).ToString("F1"), Game.score.text);
+        Game.transform.position = Game.spline.GetPositionOnSpline(0.965f);
+        Game.GetComponent<Rigidbody2D>().velocity = new Vector2(30, 0);
+        Assert.DoesNotContain("Exception", Do("wait 1.5"));
+        Assert.True(Game.isDied && LevelCreator.Instance.rings.Count == 1);
     }
 
     [Fact]

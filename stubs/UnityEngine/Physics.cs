@@ -1,5 +1,6 @@
 // Stand-in for Unity's physics (UnityEngine): plain 2D bodies moved by velocity and gravity, a distance joint,
-// box colliders for raycasts, and 3D rigidbodies that only keep their forces. Contacts are reported by host/.
+// box colliders for raycasts and trigger contacts, and 3D rigidbodies that only keep their forces.
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -43,6 +44,9 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 size = Vector2.one;
+        internal Vector2 min => (Vector2)transform.position - extents;
+        internal Vector2 max => (Vector2)transform.position + extents;
+        Vector2 extents => new Vector2(Mathf.Abs(size.x * transform.localScale.x), Mathf.Abs(size.y * transform.localScale.y)) / 2;
     }
 
     public struct RaycastHit2D
@@ -81,9 +85,7 @@ namespace UnityEngine
             Vector2 d = direction.normalized;
             foreach (Collider2D c in Engine.Live<Collider2D>().Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0))
             {
-                Vector3 s = c.transform.localScale, p = c.transform.position;
-                float[] o = { origin.x, origin.y }, dir = { d.x, d.y }, lo = { p.x - Mathf.Abs(c.size.x * s.x) / 2, p.y - Mathf.Abs(c.size.y * s.y) / 2 };
-                float[] hi = { p.x + Mathf.Abs(c.size.x * s.x) / 2, p.y + Mathf.Abs(c.size.y * s.y) / 2 };
+                float[] o = { origin.x, origin.y }, dir = { d.x, d.y }, lo = { c.min.x, c.min.y }, hi = { c.max.x, c.max.y };
                 float near = 0, far = distance;
                 for (int i = 0; i < 2 && near <= far; i++)
                 {
@@ -98,7 +100,12 @@ namespace UnityEngine
             return best;
         }
 
-        /// <summary>One step: gravity on Dynamic bodies, velocity on all but Static, then joints hold their bodies within distance.</summary>
+        static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+
+        /// <summary>
+        /// One step: gravity on Dynamic bodies, velocity on all but Static, joints hold their bodies within distance; then
+        /// each pair of enabled colliders, one of them on a body, that has begun to overlap gets OnTriggerEnter2D.
+        /// </summary>
         internal static void Simulate(float dt)
         {
             foreach (Rigidbody2D rb in Engine.Live<Rigidbody2D>().Where(b => b.bodyType != RigidbodyType2D.Static).ToList())
@@ -115,6 +122,22 @@ namespace UnityEngine
                 float outward = Vector2.Dot(rb.velocity, n);
                 if (outward > 0) rb.velocity -= n * outward;
             }
+            List<Collider2D> colliders = Engine.Live<Collider2D>().Where(c => c.enabled).ToList();
+            HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                Collider2D a = colliders[i];
+                if (a.GetComponent<Rigidbody2D>() == null) continue;
+                for (int j = 0; j < colliders.Count; j++)
+                {
+                    Collider2D b = colliders[j];
+                    bool pairedBefore = j < i && b.GetComponent<Rigidbody2D>() != null;
+                    if (j == i || pairedBefore || a.max.x < b.min.x || b.max.x < a.min.x || a.max.y < b.min.y || b.max.y < a.min.y) continue;
+                    now.Add((a, b));
+                    if (!touching.Contains((a, b))) Engine.Touch(a.gameObject, b.gameObject);
+                }
+            }
+            touching = now;
         }
     }
 
