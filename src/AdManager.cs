@@ -103,14 +103,26 @@ public class AdManager : BaseGameManager<AdManager> {
 		instance = this;
 		
 		if (sandbox){
+#if UNITY_IOS
+			bannerAdUnit = iOSBannerAdUnitSandbox;
+			rewardedVideoAdUnit = iOSRewardedVideoAdUnitSandbox;
+			interstitialAdUnit = iOSInterstitialAdUnitSandbox;
+#else
 			bannerAdUnit = androidBannerAdUnitSandbox;
 			rewardedVideoAdUnit = androidRewardedVideoAdUnitSandbox;
 			interstitialAdUnit = androidInterstitialAdUnitSandbox;
+#endif
 		}
 		else{
+#if UNITY_IOS
+			bannerAdUnit = iOSBannerAdUnit;
+			rewardedVideoAdUnit = iOSRewardedVideoAdUnit;
+			interstitialAdUnit = iOSInterstitialAdUnit;
+#else
 			bannerAdUnit = androidBannerAdUnit;
 			rewardedVideoAdUnit = androidRewardedVideoAdUnit;
 			interstitialAdUnit = androidInterstitialAdUnit;
+#endif
 		}
 
 		// First we create our ad units report
@@ -224,16 +236,18 @@ public class AdManager : BaseGameManager<AdManager> {
 		
 		Debug.Log ("xxz, AdManager.FetchBanners()");
 #if UNITY_ANDROID		
-		bannerAdUnit = androidBannerAdUnitSandbox;
+		bannerAdUnit = sandbox ? androidBannerAdUnitSandbox : androidBannerAdUnit;
 #endif
 
 #if UNITY_IOS		
-		bannerAdUnit = iOSBannerAdUnitSandbox;
+		bannerAdUnit = sandbox ? iOSBannerAdUnitSandbox : iOSBannerAdUnit;
 #endif
 		
 		
 		if(bannerAdUnit.Length == 0)return;
 		
+		string[] allBannerAdUnits = new string[]{ bannerAdUnit };
+				
 		if (!IsAdUnitArrayNullOrEmpty(allBannerAdUnits))
 		{
 			foreach(string bannerAdUnit in allBannerAdUnits)

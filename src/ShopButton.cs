@@ -36,7 +36,7 @@ public class ShopButton : EventTrigger {
 			else
 				downTimer = 0.1f;
 		} else if (downTimer > 0f)
-			downTimer -= Time.deltaTime;
+			downTimer = Mathf.Max (0f, downTimer - Time.deltaTime);
 		else
 			downTimer = 0f;
 		transform.localScale = startScale * (1f - downTimer);
@@ -146,7 +146,7 @@ public class ShopButton : EventTrigger {
 	}
 
 	public override void OnPointerUp (PointerEventData data) {
-		// A tap counts only if the list was not dragged upward since pointer down.
+		// A tap counts only if the list was not dragged since pointer down.
 		if (!Skins.Instance.isPointerMoved) {
 			UI.Instance.click.Play ();
 			if (isPortals) {

@@ -32,9 +32,9 @@ public class Skins : BaseSceneManager<Skins> {
 			// same value can keep gliding after release.
 			float num = (Input.mousePosition.y - previousPointerPosition.y) / 7f;
 			currentSkinsSpeed = num / Time.deltaTime;
-			// Only upward movement marks a drag, so a downward drag still lets OnSkinClicked and
-			// button taps go through.
-			if (num > 0f)
+			// Movement either way marks a drag, so releasing after it is no tap on OnSkinClicked or a
+			// button.
+			if (num != 0f)
 				isPointerMoved = true;
 			previousPointerPosition = Input.mousePosition;
 		}

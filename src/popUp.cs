@@ -90,6 +90,7 @@ public class popUp : MonoBehaviour {
         if (spriteId != -1)
         {
             sprite.sprite = sprites[spriteId];
+            sprite.gameObject.SetActive(true);
         }
         else
         {

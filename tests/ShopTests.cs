@@ -73,7 +73,10 @@ public class ShopTests
         Do("tap Ball1");
         Assert.True(SkinManager.Instance.currentSkin == 1 && Engine.Find("Skin1") != null && Engine.Find("Skin0") == null && Engine.Find("Rope1") != null);
         Do("tap Ball2");
-        Assert.True(Text("Task") == "Break 5 rings in a row" && Text("Progress") == "0/5" && Shown("Ok") && !Shown("Buy"));
+        Assert.True(Text("Task") == "Break 5 rings in a row" && Text("Progress") == "0/5" && Shown("Ok") && !Shown("Buy") && !UI.Instance.popUp.sprite.gameObject.activeSelf);
+        UI.Instance.popUp.sprites.Add(new Sprite());
+        UI.Instance.popUp.ShowPopUp("Task", "Progress", 0);
+        Assert.True(UI.Instance.popUp.sprite.gameObject.activeSelf);
         Do("click Ok");
         Game.gameId = GameType.GAME_TIP_TAP;
         Do("click PortalsTab");
