@@ -30,11 +30,11 @@ public class Skins : BaseSceneManager<Skins> {
 		if (isPointerDown) {
 			// Drag delta is divided by 7 to slow scrolling; speed is in units per second so the
 			// same value can keep gliding after release.
-			float num = (Input.mousePosition.y - previousPointerPosition.y) / 7f;
-			currentSkinsSpeed = num / Time.deltaTime;
+			float delta = (Input.mousePosition.y - previousPointerPosition.y) / 7f;
+			currentSkinsSpeed = delta / Time.deltaTime;
 			// Movement either way marks a drag, so releasing after it is no tap on OnSkinClicked or a
 			// button.
-			if (num != 0f)
+			if (delta != 0f)
 				isPointerMoved = true;
 			previousPointerPosition = Input.mousePosition;
 		}
@@ -50,11 +50,11 @@ public class Skins : BaseSceneManager<Skins> {
 		}
 		// Friction takes 1000 units per second off the speed; at 60 fps that is about 16.7 per
 		// frame, and a smaller speed snaps to zero instead of changing sign.
-		float num2 = Time.deltaTime * 1000f;
-		if (Mathf.Abs (currentSkinsSpeed) < num2)
+		float friction = Time.deltaTime * 1000f;
+		if (Mathf.Abs (currentSkinsSpeed) < friction)
 			currentSkinsSpeed = 0f;
 		else
-			currentSkinsSpeed -= num2 * (float)Mathf.Sign (currentSkinsSpeed);
+			currentSkinsSpeed -= friction * Mathf.Sign (currentSkinsSpeed);
 		skinHolder.anchoredPosition = currentSkinsPosition;
 	}
 
