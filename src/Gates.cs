@@ -176,7 +176,7 @@ public class Gates : MonoBehaviour
 						transform.GetChild(i).GetComponent<Gates>().isBroken = true;
 					}
 				}
-				RopeSwingGame.Instance.Add5(this);
+				RopeSwingGame.Instance.Add1(this);
 			}
 			// Stopping travel lets the released pieces move under physics alone.
 			if (travelCoroutine != null)

@@ -150,9 +150,7 @@ public class RopeSwingGame : BaseSceneManager<RopeSwingGame>
         
         for (int i = 0; i < UIPlusAwesome.Count; i++)
         {
-            bool enable = false;
-
-            UIPlusAwesome[i].SetActive(enable);
+            UIPlusAwesome[i].SetActive(false);
         }
         if (PlayerPrefs.HasKey("bestScoreNew"))
         {
@@ -164,7 +162,7 @@ public class RopeSwingGame : BaseSceneManager<RopeSwingGame>
         {
             finalBestScore.SetActive(false);
         }
-        AdManager instance = BaseGameManager<AdManager>.GetInstance();
+        BaseGameManager<AdManager>.GetInstance();
 
 
     }
@@ -255,19 +253,19 @@ public class RopeSwingGame : BaseSceneManager<RopeSwingGame>
             var emission = BaseSceneManager<SkinManager>.Instance.ActiveSkin().psFire.emission;
             var main = BaseSceneManager<SkinManager>.Instance.ActiveSkin().psFire.main;
             var mainBengal = BaseSceneManager<SkinManager>.Instance.ActiveSkin().psFireBengalFires.main;
-            ParticleSystem.MinMaxCurve minmysize = new ParticleSystem.MinMaxCurve(0.2f + currentRingScore * 0.2f, 0.5f + currentRingScore * 0.2f);
-            ParticleSystem.MinMaxCurve minmysizeBengal = new ParticleSystem.MinMaxCurve(0.4f + currentRingScore * 0.1f, 0.8f + currentRingScore * 0.1f);
+            ParticleSystem.MinMaxCurve fireLifetime = new ParticleSystem.MinMaxCurve(0.2f + currentRingScore * 0.2f, 0.5f + currentRingScore * 0.2f);
+            ParticleSystem.MinMaxCurve bengalLifetime = new ParticleSystem.MinMaxCurve(0.4f + currentRingScore * 0.1f, 0.8f + currentRingScore * 0.1f);
             ParticleSystem.ShapeModule shape = BaseSceneManager<SkinManager>.Instance.ActiveSkin().psFire.shape;
             shape.radius = 0.3f + currentRingScore * 0.07f;
-            main.startLifetime = minmysize;
+            main.startLifetime = fireLifetime;
             emission.rateOverTimeMultiplier = 120 + 50 * currentRingScore;
-            var emittionParticles = BaseSceneManager<SkinManager>.Instance.ActiveSkin().psFireGreenParticles.emission;
+            var greenEmission = BaseSceneManager<SkinManager>.Instance.ActiveSkin().psFireGreenParticles.emission;
             // At combo 1 this is 0, so green particles and bengal sparks appear only from combo 2
             // up.
-            emittionParticles.rateOverTimeMultiplier = 150 * (currentRingScore - 1);
-            var emittionBengal = BaseSceneManager<SkinManager>.Instance.ActiveSkin().psFireBengalFires.emission;
-            emittionBengal.rateOverTimeMultiplier = Random.Range(10 * (currentRingScore - 1), 30 * (currentRingScore - 1));
-            mainBengal.startLifetime = minmysizeBengal;
+            greenEmission.rateOverTimeMultiplier = 150 * (currentRingScore - 1);
+            var bengalEmission = BaseSceneManager<SkinManager>.Instance.ActiveSkin().psFireBengalFires.emission;
+            bengalEmission.rateOverTimeMultiplier = Random.Range(10 * (currentRingScore - 1), 30 * (currentRingScore - 1));
+            mainBengal.startLifetime = bengalLifetime;
 
             BaseSceneManager<SkinManager>.Instance.ActiveSkin().transform.rotation = Quaternion.Lerp(BaseSceneManager<SkinManager>.Instance.ActiveSkin().transform.rotation, Quaternion.LookRotation(GetComponent<Rigidbody2D>().velocity), 5 * Time.deltaTime);
 
@@ -302,7 +300,7 @@ public class RopeSwingGame : BaseSceneManager<RopeSwingGame>
                 // Tangential speed comes from the cross product of -Z and the rope vector,
                 // perpendicular to the rope, plus the reel-in along the rope. The body is made
                 // kinematic so gravity does not fight this directly set velocity.
-                GetComponent<Rigidbody2D>().velocity = (Vector3.Cross(new Vector3(0, 0, -1), ab).normalized * vel * acceMult + ab.normalized * v);
+                GetComponent<Rigidbody2D>().velocity = (Vector3.Cross(Vector3.back, ab).normalized * vel * acceMult + ab.normalized * v);
 
                 GetComponent<Rigidbody2D>().isKinematic = true;
             }
@@ -341,7 +339,7 @@ public class RopeSwingGame : BaseSceneManager<RopeSwingGame>
             // the mesh's unscaled length, matching the scaling in Catch.
             if (BaseSceneManager<SkinManager>.Instance.ActiveRope().activeInHierarchy && ropeCoroutine == null&& currentPoint != null)
             {
-                BaseSceneManager<SkinManager>.Instance.ActiveRope().transform.rotation = Quaternion.FromToRotation(new Vector3(0, 1, 0), currentPoint.transform.position - this.transform.position);
+                BaseSceneManager<SkinManager>.Instance.ActiveRope().transform.rotation = Quaternion.FromToRotation(Vector3.up, currentPoint.transform.position - this.transform.position);
                 BaseSceneManager<SkinManager>.Instance.ActiveRope().transform.localScale = new Vector3(1, (currentPoint.transform.position - this.transform.position).magnitude / 1.2f / 2, 1);
             }
        }
@@ -378,7 +376,7 @@ public class RopeSwingGame : BaseSceneManager<RopeSwingGame>
     /// <summary>
     /// Plain ring broken: +1 and the combo resets (see Blim).
     /// </summary>
-    public void Add5(Gates g)
+    public void Add1(Gates g)
     {
         glassBreak.Play();
         BaseGameManager<ChallengeManager>.GetInstance().ChallengePointsEarned(ChallengeManager.ChallengeType.CT_Circles, 1, false);
@@ -481,12 +479,10 @@ public class RopeSwingGame : BaseSceneManager<RopeSwingGame>
             glassBreakGood.Play();
             for (int i = 0; i < UIPlusAwesome.Count; i++)
             {
-                bool enable = false;
-               
-                UIPlusAwesome[i].SetActive(enable);
+                UIPlusAwesome[i].SetActive(false);
             }
             BaseGameManager<ChallengeManager>.GetInstance().ChallengePointsEarned(ChallengeManager.ChallengeType.CT_Zone, 1, false);
-            UIPlusText.GetComponent<Text>().text = "+" + (10).ToString();
+            UIPlusText.GetComponent<Text>().text = "+10";
             scoreid = scoreid + 10;
             UIPlus.SetActive(true);
 
@@ -545,7 +541,7 @@ public class RopeSwingGame : BaseSceneManager<RopeSwingGame>
         {
             // The combo is capped at 5. UIPlusAwesome index combo−2 shows the banner, so the list
             // needs at least 4 entries, indices 0 to 3.
-            currentRingScore = (int)Mathf.Clamp(currentRingScore + 1, 0, 5);
+            currentRingScore = Mathf.Clamp(currentRingScore + 1, 0, 5);
             BaseGameManager<ChallengeManager>.GetInstance().ChallengePointsEarned(ChallengeManager.ChallengeType.CT_Circles_Green_In_Row, 1, false);
             BaseGameManager<ChallengeManager>.GetInstance().ChallengePointsEarned(ChallengeManager.ChallengeType.CT_Circles_In_Row, 1, false);
 
@@ -576,9 +572,7 @@ public class RopeSwingGame : BaseSceneManager<RopeSwingGame>
         isExternalRing = true;
         for (int i = 0; i < UIPlusAwesome.Count; i++)
         {
-            bool enable = false;
-            
-            UIPlusAwesome[i].SetActive(enable);
+            UIPlusAwesome[i].SetActive(false);
         }
         BaseGameManager<ChallengeManager>.GetInstance().ChallengePointsEarned(ChallengeManager.ChallengeType.CT_Circles_Green_In_Row, 0, true);
         BaseGameManager<ChallengeManager>.GetInstance().ChallengePointsEarned(ChallengeManager.ChallengeType.CT_Circles_In_Row, 1, false);
@@ -605,31 +599,25 @@ public class RopeSwingGame : BaseSceneManager<RopeSwingGame>
                 swing.Play();
             BaseSceneManager<SkinManager>.Instance.ActiveRope().SetActive(true);
 
-            float t = 0;
-            RaycastHit2D[] results = new RaycastHit2D[1];
-            ContactFilter2D c = new ContactFilter2D();
-            c.SetLayerMask(1 << LayerMask.NameToLayer("Wall"));
-            Vector3 target = new Vector3(0, 0, 0);
-        Vector2 playerDirection = direction;
-            RaycastHit2D r = Physics2D.Raycast(transform.position, playerDirection,100f,1<<LayerMask.NameToLayer("Wall"));
+            Vector3 target = Vector3.zero;
+            RaycastHit2D r = Physics2D.Raycast(transform.position, direction,100f,1<<LayerMask.NameToLayer("Wall"));
             // RaycastHit2D is a struct, so this test always passes. A miss leaves collider null,
             // and the next line would throw.
             if (r != null)
                target = r.collider.transform.position - new Vector3(0,r.collider.transform.localScale.y/2,0);
-            float g = 0;
+            float ropeScale = 0;
             // Before the game starts, the rope appears at full length with no growing animation.
             if(!gameStarted)
             {
-                g = (target - transform.position).magnitude / 1.2f / 2;
-                BaseSceneManager<SkinManager>.Instance.ActiveRope().transform.rotation = Quaternion.FromToRotation(new Vector3(0, 1, 0), target - transform.position);
-                BaseSceneManager<SkinManager>.Instance.ActiveRope().transform.localScale = new Vector3(1, g, 1);
+                ropeScale = (target - transform.position).magnitude / 1.2f / 2;
+                BaseSceneManager<SkinManager>.Instance.ActiveRope().transform.rotation = Quaternion.FromToRotation(Vector3.up, target - transform.position);
+                BaseSceneManager<SkinManager>.Instance.ActiveRope().transform.localScale = new Vector3(1, ropeScale, 1);
             }
-            while (g < (target - transform.position).magnitude / 1.2f / 2)
+            while (ropeScale < (target - transform.position).magnitude / 1.2f / 2)
             {
-                float mult = 1;
-                g += ropeVel * mult * Time.deltaTime;
-                BaseSceneManager<SkinManager>.Instance.ActiveRope().transform.rotation = Quaternion.FromToRotation(new Vector3(0, 1, 0), target - transform.position);
-                BaseSceneManager<SkinManager>.Instance.ActiveRope().transform.localScale = new Vector3(1, g, 1);
+                ropeScale += ropeVel * Time.deltaTime;
+                BaseSceneManager<SkinManager>.Instance.ActiveRope().transform.rotation = Quaternion.FromToRotation(Vector3.up, target - transform.position);
+                BaseSceneManager<SkinManager>.Instance.ActiveRope().transform.localScale = new Vector3(1, ropeScale, 1);
                 yield return 0;
             }
             GameObject go = Instantiate(pointPrefab, target, Quaternion.identity);
@@ -777,9 +765,6 @@ public class RopeSwingGame : BaseSceneManager<RopeSwingGame>
         {
             BaseSceneManager<UI>.Instance.OpenLevelMenu();
 
-        }
-        else
-        {
         }
     }
 

@@ -59,20 +59,10 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        public int value;
         /// <summary>The project's layer names, by layer number.</summary>
         public static readonly string[] names = new string[32];
         static LayerMask() { new[] { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" }.CopyTo(names, 0); }
         public static int NameToLayer(string layerName) => System.Array.IndexOf(names, layerName);
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int value) => new LayerMask { value = value };
-    }
-
-    public struct ContactFilter2D
-    {
-        public LayerMask layerMask;
-        public bool useLayerMask;
-        public void SetLayerMask(LayerMask mask) { layerMask = mask; useLayerMask = true; }
     }
 
     public static class Physics2D
