@@ -174,14 +174,7 @@ public class AdManager : BaseGameManager<AdManager> {
 	public bool HasRewardedVideoReady()
 	{
 		if(Application.isEditor) return true;
-		bool status = false;
-		if(rewardedVideoAdUnitsLoaded.Count > 0)
-		{
-			status = true;
-		}
-		
-		return status;
-		
+		return rewardedVideoAdUnitsLoaded.Count > 0;
 	}
 	
 	public bool HasIntersitialReady()

@@ -105,11 +105,11 @@ public class ChallengeManager : BaseGameManager<ChallengeManager>
         }
         for (int j = 0; j < this.tasks.Count; j++)
         {
-            PlayerPrefs.SetInt("challengeDone" + j, (!this.challengeDone[j]) ? 0 : 1);
+            PlayerPrefs.SetInt("challengeDone" + j, this.challengeDone[j] ? 1 : 0);
         }
         for (int k = 0; k < this.tasks.Count; k++)
         {
-            PlayerPrefs.SetInt("challengeRewarded" + k, (!this.challengeRewarded[k]) ? 0 : 1);
+            PlayerPrefs.SetInt("challengeRewarded" + k, this.challengeRewarded[k] ? 1 : 0);
         }
         this.challengeUnlocked = 0;
         for (int l = 0; l < this.tasks.Count; l++)

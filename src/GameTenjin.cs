@@ -11,10 +11,7 @@ public class GameTenjin : BaseGameManager<GameTenjin>
 
 	private void OnApplicationPause(bool pauseStatus)
 	{
-		if (pauseStatus)
-		{
-		}
-		else
+		if (!pauseStatus)
 		{
 			Tenjin tenjin = Tenjin.getInstance("YOUR_TENJIN_API_KEY");
 			tenjin.Connect();
