@@ -55,14 +55,14 @@ public class ShopButton : EventTrigger {
 			// Forced calls first reset children 1 and 2 and hide the price; the locked branch may
 			// raise them again.
 			if (Price && forced) {
-				transform.GetChild (1).localPosition = new Vector3 (0, 0, 0);
-				transform.GetChild (2).localPosition = new Vector3 (0, 0, 0);
+				transform.GetChild (1).localPosition = Vector3.zero;
+				transform.GetChild (2).localPosition = Vector3.zero;
 				Price.SetActive (false);
 			}
 			if (btnId == SkinManager.Instance.currentSkinPortal) {
 				color.a = 0;
 				overlay.color = color;
-				transform.GetChild (transform.childCount - 1).GetComponent<Spine.Unity.SkeletonGraphic> ().color = new Color (1, 1, 1, 1);
+				transform.GetChild (transform.childCount - 1).GetComponent<Spine.Unity.SkeletonGraphic> ().color = Color.white;
 				state = ShopBtnState.ST_Active;
 				if (forced) {
 					Spine.TrackEntry trackEntry = transform.GetChild (transform.childCount - 1).GetComponent<Spine.Unity.SkeletonGraphic> ().AnimationState.SetAnimation (0, "frame_small_idle", true);
@@ -102,7 +102,7 @@ public class ShopButton : EventTrigger {
 			if (btnId == SkinManager.Instance.currentSkin) {
 				color.a = 0;
 				overlay.color = color;
-				transform.GetChild (transform.childCount - 1).GetComponent<Spine.Unity.SkeletonGraphic> ().color = new Color (1, 1, 1, 1);
+				transform.GetChild (transform.childCount - 1).GetComponent<Spine.Unity.SkeletonGraphic> ().color = Color.white;
 				state = ShopBtnState.ST_Active;
 				if (forced) {
 					Spine.TrackEntry trackEntry = transform.GetChild (transform.childCount - 1).GetComponent<Spine.Unity.SkeletonGraphic> ().AnimationState.SetAnimation (0, "frame_small_idle", true);

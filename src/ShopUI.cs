@@ -25,12 +25,12 @@ public class ShopUI : MonoBehaviour {
 
 	private void UpdateButtonVisual () {
 		if (isInBalls) {
-			buttonBalls.color = new Color (1f, 1f, 1f, 1f);
+			buttonBalls.color = Color.white;
 			// Inactive tab is drawn at 35 percent alpha.
 			buttonPortals.color = new Color (1f, 1f, 1f, 0.35f);
 		} else {
 			buttonBalls.color = new Color (1f, 1f, 1f, 0.35f);
-			buttonPortals.color = new Color (1f, 1f, 1f, 1f);
+			buttonPortals.color = Color.white;
 		}
 	}
 
