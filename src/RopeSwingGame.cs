@@ -203,7 +203,7 @@ public class RopeSwingGame : BaseSceneManager<RopeSwingGame>
     {
             //Background effect 
         foreach (Material m in materials)
-            m.SetFloat("_FogOffsetY", -100 + transform.position.y + 0);
+            m.SetFloat("_FogOffsetY", -100 + transform.position.y);
         // Runs even before Play and after death. Once the player is 2 units past the first ring,
         // that ring is retired and the next one is shown. rings must never empty, because rings[0]
         // is read again right after RemoveAt(0).
